@@ -89,7 +89,7 @@ namespace Lokbilder
             BBKursor.Y = 0;
             sizeBild.Width = 1;
             sizeBild.Height = 1;
-            picLokbildKlein.CreateGraphics();
+            picLokbildKlein.CreateGraphics().Dispose();
             // The screen offsets are only computed here; the pixels themselves are read from the
             // bitmap, not from the screen.
             ScrOffsetX = Location.X + gpbBildteil.Left + LokFRAME.Left + 6;
@@ -124,13 +124,17 @@ namespace Lokbilder
                     }
                 }
             }
+            Image altesIcon = picLokbildKlein.Image;
             picLokbildKlein.Image = (Image)tempImgLokbildKlein;
+            altesIcon.Dispose();
             picLokbildKlein.Refresh();
             pgbFortschritt.Visible = false;
         }
         private void ShowBILD()
         {
+            Image altesBild = picLokbild.Image;
             picLokbild.Image = System.Drawing.Image.FromFile(ofdDatei.FileName);
+            altesBild?.Dispose();
             picVorlage.Refresh();
         }
         private void cmdBeenden_Click(object sender, EventArgs e)
@@ -245,9 +249,9 @@ namespace Lokbilder
         private void cmdBildLaden_Click(object sender, EventArgs e)
         {
             ofdDatei.Filter = "Alle Bilddateien|*.bmp;*.jpg;*.pcx;*.tif|Bitmap (*.bmp)|*.bmp|JPEG (*.jpg)|*.jpg|Paintbrush (*.pcx)|*.pcx|Tiff (*.tif)|*.tif|Alle Dateien| *.*";
-            ofdDatei.ShowDialog();
-            // Files of 3072 bytes or less are ignored without a message, as is a cancelled dialog,
-            // which leaves FileName empty.
+            if (ofdDatei.ShowDialog() != DialogResult.OK)
+                return;
+            // Files of 3072 bytes or less are ignored without a message.
             if (ofdDatei.FileName != "" 
                 && (new System.IO.FileInfo(ofdDatei.FileName)).Exists 
                 && (new System.IO.FileInfo(ofdDatei.FileName)).Length > 3072)
@@ -310,7 +314,7 @@ namespace Lokbilder
             Wert = IconQuell.Height / picLokbild.Height;
             lblZoomfaktor.Text = Wert.ToString();
 
-            picLokbild.CreateGraphics();
+            picLokbild.CreateGraphics().Dispose();
 
             // Umwandlung in RGB-Format (5,6,5)
             for (Y = 0; Y < 48; Y++)
@@ -532,13 +536,15 @@ namespace Lokbilder
                                     }
                                     break;
 
-                                // The step stays at 19, so on the next loop the same packet is
-                                // sent again. Starting from 3, the transfer is abandoned after the
-                                // fourth failure in a row, when versuche drops below 0.
+                                // Any other result is a failure. The step stays at 19, so on the
+                                // next loop the same packet is sent again. Starting from 3, the
+                                // transfer is abandoned after the fourth failure in a row, when
+                                // versuche drops below 0.
                                 case 1:
                                 case 5:
                                 case 0x83:
                                 case 0x84:
+                                default:
                                     {
                                         versuche--;
                                         if (versuche < 0)
@@ -1160,7 +1166,7 @@ namespace Lokbilder
             Wert = IconQuell.Height / picLokbild.Height;
             lblZoomfaktor.Text = Wert.ToString();
 
-            picLokbild.CreateGraphics();
+            picLokbild.CreateGraphics().Dispose();
 
             for (Y = 0; Y < 48; Y++)
             {

@@ -5,10 +5,11 @@ in the working folder, and answers the program's messages: the search, the 192 d
 the header. On the header it writes the received picture as lokbild_<position>.ppm (128x48,
 binary PPM, RGB from the 5-6-5 pixels). Messages with a wrong CRC get no answer.
 
-    python3 commander.py COM3 [--ausserhalb] [--stumm]
+    python3 commander.py COM3 [--ausserhalb] [--stumm] [--abweisen]
 
 --ausserhalb: the station is not in its image menu.
 --stumm: the station answers the search and nothing after it.
+--abweisen: the station answers every data packet with status 1 (not taken).
 """
 import os
 import sys
@@ -72,7 +73,8 @@ def main():
                 continue
             elif kommando == 0x14:
                 lokbildDaten[parameter * 64:parameter * 64 + 64] = daten
-                os.write(master, nachricht([0x59, 0x14, 0x05, 0x00]))
+                status = 0x01 if "--abweisen" in sys.argv else 0x00
+                os.write(master, nachricht([0x59, 0x14, 0x05, status]))
             elif kommando == 0x15:
                 speichereLokbild(parameter, lokbildDaten)
                 os.write(master, nachricht([0x59, 0x15, 0x05, 0x00]))

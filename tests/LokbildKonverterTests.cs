@@ -192,6 +192,7 @@ namespace Lokbilder.Tests
         [InlineData("--ausserhalb", "nicht im Menü Lokbilder")]
         [InlineData(null, "kein Commander gefunden")]
         [InlineData("--stumm", "nicht korrekt übertragen")]
+        [InlineData("--abweisen", "nicht korrekt übertragen")]
         public void UebertragenMeldetFehler(string commander, string erwartet)
         {
             Testlauf(() =>
@@ -244,9 +245,10 @@ namespace Lokbilder.Tests
         }
 
         /// <summary>
-        /// Runs the action and closes the dialog or message box that it opens; returns its text.
+        /// Runs the action and closes the dialog or message box that it opens, with its accept
+        /// button when annehmen is set; returns its text.
         /// </summary>
-        string MitDialog(Action aktion)
+        string MitDialog(Action aktion, bool annehmen = false)
         {
             string text = null;
             var zeitgeber = new System.Windows.Forms.Timer { Interval = 200 };
@@ -257,7 +259,10 @@ namespace Lokbilder.Tests
                     return;
                 zeitgeber.Stop();
                 text = dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(dialog) as string;
-                dialog.Close();
+                if (annehmen)
+                    ((Button)dialog.AcceptButton).PerformClick();
+                else
+                    dialog.Close();
             };
             zeitgeber.Start();
             aktion();
@@ -278,7 +283,7 @@ namespace Lokbilder.Tests
             string datei = Path.Combine(ordner, "foto" + breite + ".lok");
             foto.Save(datei, ImageFormat.Bmp);
             Feld<OpenFileDialog>("ofdDatei").FileName = datei;
-            MitDialog(() => Klick("cmdBildLaden"));
+            MitDialog(() => Klick("cmdBildLaden"), true);
             return datei;
         }
 
