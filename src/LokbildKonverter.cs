@@ -7,12 +7,12 @@ namespace Lokbilder
     public partial class LokbildKonverter : Form
     {
         //--- Schrittnummern der Übertragung ---
-        private const uint UART_POSITION_PARAMETER_8 = 8;
-        private const uint UART_POSITION_PARAMETER_9 = 9;
-        private const uint UART_POSITION_PARAMETER_10 = 10;
-        private const uint UART_POSITION_PARAMETER_11 = 11;
-        private const uint UART_POSITION_PARAMETER_18 = 18;
-        private const uint UART_POSITION_PARAMETER_19 = 19;
+        private const uint SCHRITT_COMMANDER_SUCHEN = 8;
+        private const uint SCHRITT_COMMANDER_ERKANNT = 9;
+        private const uint SCHRITT_NICHT_IM_LOKBILDER_MENUE = 10;
+        private const uint SCHRITT_KEIN_COMMANDER_GEFUNDEN = 11;
+        private const uint SCHRITT_PAKET_KOPIEREN = 18;
+        private const uint SCHRITT_PAKET_SENDEN = 19;
         private const uint SENDE_FEHLER_PROGRAMM_IO_EXCEPTION = 0x83;
         //--- Zeilenbreite in testBild: 128 Pixel / 2 = 64 uints ---
         private const int BYTES_PRO_LOKBILD_DATEN_NACHRICHT = 64;
@@ -403,8 +403,8 @@ namespace Lokbilder
                 {
 
                     // Scans down from row 199 to the last row starting with 0x59, which is row
-                    // 192, and then adds one, so j = 193. Step 18 decrements before sending, which
-                    // makes the first packet sent row 192.
+                    // 192, and then adds one, so j = 193. SCHRITT_PAKET_KOPIEREN decrements before
+                    // sending, which makes the first packet sent row 192.
                     case 0: //--- die letzte vorbereitete Nachricht suchen ---
                         {
                             j = 199;
@@ -415,11 +415,11 @@ namespace Lokbilder
                             }
                             j++;
                             //-------------------------------------------------------
-                            schritt = UART_POSITION_PARAMETER_8;
+                            schritt = SCHRITT_COMMANDER_SUCHEN;
                         }
                         break;
 
-                    case UART_POSITION_PARAMETER_8: //--- sucht den Commander am COM-Port ---
+                    case SCHRITT_COMMANDER_SUCHEN: //--- sucht den Commander am COM-Port ---
                         {
                             sendeStatus = commanderSuchenSynchronisation();
                             switch (sendeStatus)
@@ -427,35 +427,35 @@ namespace Lokbilder
                                 case 2: //--- Der Commander ist nicht im Lokbilder-Menü. ---
                                     {
                                         //-------------------------------------------------------
-                                        schritt = UART_POSITION_PARAMETER_10;
+                                        schritt = SCHRITT_NICHT_IM_LOKBILDER_MENUE;
                                     }
                                     break;
                                 case 1: //--- Der Commander wurde erkannt. ---
                                     {
                                         //-------------------------------------------------------
-                                        schritt = UART_POSITION_PARAMETER_9;
+                                        schritt = SCHRITT_COMMANDER_ERKANNT;
                                     }
                                     break;
                                 default: //--- Es wurde kein Commander gefunden. ---
                                     {
                                         //-------------------------------------------------------
-                                        schritt = UART_POSITION_PARAMETER_11;
+                                        schritt = SCHRITT_KEIN_COMMANDER_GEFUNDEN;
                                     }
                                     break;
                             }
                         }
                         break;
 
-                    case UART_POSITION_PARAMETER_9:
+                    case SCHRITT_COMMANDER_ERKANNT:
                         {
                             pgbFortschritt.Maximum = 200;
                             pgbFortschritt.Value = 0;
                             //-------------------------------------------------------
-                            schritt = UART_POSITION_PARAMETER_18;
+                            schritt = SCHRITT_PAKET_KOPIEREN;
                         }
                         break;
 
-                    case UART_POSITION_PARAMETER_10: //--- Commander nicht im Lokbilder-Menü ---
+                    case SCHRITT_NICHT_IM_LOKBILDER_MENUE: //--- Commander nicht im Lokbilder-Menü ---
                         {
                             MessageBox.Show(
                                 "Der Commander ist nicht im Menü Lokbilder übertragen!\n\r" +
@@ -467,7 +467,7 @@ namespace Lokbilder
                         }
                         break;
 
-                    case UART_POSITION_PARAMETER_11: //--- kein Commander gefunden ---
+                    case SCHRITT_KEIN_COMMANDER_GEFUNDEN: //--- kein Commander gefunden ---
                         {
                             MessageBox.Show(
                                 "Es wurde kein Commander gefunden!\n\r" +
@@ -478,7 +478,7 @@ namespace Lokbilder
                         }
                         break;
 
-                    case UART_POSITION_PARAMETER_18:
+                    case SCHRITT_PAKET_KOPIEREN:
                         {
                             // Packets go from row 192 down to row 0, so the header packet with
                             // command 0x15 is always sent last. The transfer is complete when row
@@ -495,11 +495,11 @@ namespace Lokbilder
                             // Progress is 200 − j, so it ends at 200 after row 0.
                             pgbFortschritt.Value = 200 - (int)j;
                             //-------------------------------------------------------
-                            schritt = UART_POSITION_PARAMETER_19;
+                            schritt = SCHRITT_PAKET_SENDEN;
                         }
                         break;
 
-                    case UART_POSITION_PARAMETER_19:
+                    case SCHRITT_PAKET_SENDEN:
                         {
                             switch (nachricht[1])
                             {
@@ -531,13 +531,14 @@ namespace Lokbilder
                                         }
                                         else
                                         {
-                                            schritt = UART_POSITION_PARAMETER_18;
+                                            schritt = SCHRITT_PAKET_KOPIEREN;
                                         }
                                     }
                                     break;
 
-                                // Any other result is a failure. The step stays at 19, so on the
-                                // next loop the same packet is sent again. Starting from 3, the
+                                // Any other result is a failure. The step stays at
+                                // SCHRITT_PAKET_SENDEN, so on the next loop the same packet is
+                                // sent again. Starting from 3, the
                                 // transfer is abandoned after the fourth failure in a row, when
                                 // versuche drops below 0.
                                 case 1:
