@@ -305,7 +305,7 @@ namespace Lokbilder
             pgbFortschritt.Visible = true;
 
             byte r, g, b;
-            byte Rot, Gruen1, Gruen2, Blau;
+            byte HighByte1, LowByte1, HighByte2, LowByte2;
             ulong Farbe;
             double Wert;
 
@@ -325,15 +325,15 @@ namespace Lokbilder
                     c = IconQuell.GetPixel(X, Y);
                     r = c.R; g = c.G; b = c.B;
                     // The high byte holds the 5 red bits and the top 3 green bits.
-                    Rot = (byte)((r & 0xF8) + (g & 0xE0) / 0x20);
+                    HighByte1 = (byte)((r & 0xF8) + (g & 0xE0) / 0x20);
                     // The low byte holds the lower 3 green bits, shifted up by 3, and the 5 blue
                     // bits.
-                    Gruen1 = (byte)((g & 0x1C) * 0x08 + (b & 0xF8) / 0x08);
+                    LowByte1 = (byte)((g & 0x1C) * 0x08 + (b & 0xF8) / 0x08);
                     c = IconQuell.GetPixel(X + 1, Y);
                     r = c.R; g = c.G; b = c.B;
-                    Gruen2 = (byte)((r & 0xF8) + (g & 0xE0) / 0x20);
-                    Blau = (byte)((g & 0x1C) * 0x08 + (b & 0xF8) / 0x08);
-                    Farbe = (uint)(Rot * 0x01000000 + Gruen1 * 0x010000 + Gruen2 * 0x0100 + Blau);
+                    HighByte2 = (byte)((r & 0xF8) + (g & 0xE0) / 0x20);
+                    LowByte2 = (byte)((g & 0x1C) * 0x08 + (b & 0xF8) / 0x08);
+                    Farbe = (uint)(HighByte1 * 0x01000000 + LowByte1 * 0x010000 + HighByte2 * 0x0100 + LowByte2);
                     // Each row fills 64 uints (128 pixels / 2), and the 3072 entries read below
                     // equal 48 × 64, so the row stride used here must be 64 for the two loops to
                     // line up.
@@ -1158,7 +1158,7 @@ namespace Lokbilder
             pgbFortschritt.Visible = true;
 
             byte r, g, b;
-            byte Rot, Gruen1, Gruen2, Blau;
+            byte HighByte1, LowByte1, HighByte2, LowByte2;
             ulong Farbe;
             double Wert;
 
@@ -1176,13 +1176,13 @@ namespace Lokbilder
                 {
                     c = IconQuell.GetPixel(X, Y);
                     r = c.R; g = c.G; b = c.B;
-                    Rot = (byte)((r & 0xF8) + (g & 0xE0) / 0x20);
-                    Gruen1 = (byte)((g & 0x1C) * 0x08 + (b & 0xF8) / 0x08);
+                    HighByte1 = (byte)((r & 0xF8) + (g & 0xE0) / 0x20);
+                    LowByte1 = (byte)((g & 0x1C) * 0x08 + (b & 0xF8) / 0x08);
                     c = IconQuell.GetPixel(X + 1, Y);
                     r = c.R; g = c.G; b = c.B;
-                    Gruen2 = (byte)((r & 0xF8) + (g & 0xE0) / 0x20);
-                    Blau = (byte)((g & 0x1C) * 0x08 + (b & 0xF8) / 0x08);
-                    Farbe = (uint)(Rot * 0x01000000 + Gruen1 * 0x010000 + Gruen2 * 0x0100 + Blau);
+                    HighByte2 = (byte)((r & 0xF8) + (g & 0xE0) / 0x20);
+                    LowByte2 = (byte)((g & 0x1C) * 0x08 + (b & 0xF8) / 0x08);
+                    Farbe = (uint)(HighByte1 * 0x01000000 + LowByte1 * 0x010000 + HighByte2 * 0x0100 + LowByte2);
                     testBild[Y * BYTES_PRO_LOKBILD_DATEN_NACHRICHT + X / 2] = (uint)Farbe;
                 }
             }
