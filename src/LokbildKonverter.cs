@@ -14,7 +14,7 @@ namespace Lokbilder
         private const uint SCHRITT_PAKET_KOPIEREN = 18;
         private const uint SCHRITT_PAKET_SENDEN = 19;
         private const uint SENDE_FEHLER_PROGRAMM_IO_EXCEPTION = 0x83;
-        //--- Zeilenbreite in testBild: 128 Pixel / 2 = 64 uints ---
+        //--- Nutzdaten je Lokbilddaten-Nachricht, zugleich Zeilenbreite in testBild (128 Pixel / 2 = 64 uints) ---
         private const int BYTES_PRO_LOKBILD_DATEN_NACHRICHT = 64;
 
         private float ZOOM;
@@ -125,7 +125,7 @@ namespace Lokbilder
                 }
             }
             Image altesIcon = picLokbildKlein.Image;
-            picLokbildKlein.Image = (Image)tempImgLokbildKlein;
+            picLokbildKlein.Image = tempImgLokbildKlein;
             altesIcon.Dispose();
             picLokbildKlein.Refresh();
             pgbFortschritt.Visible = false;
@@ -290,8 +290,8 @@ namespace Lokbilder
             if (picVorlage.Image == null) /* nur übertragen, wenn Bildvorlage geladen ist */
                 return;
 
-            byte[] nachricht = new byte[4 + 64 + 1];
-            byte[,] nachrichten = new byte[200, 4 + 64 + 1];
+            byte[] nachricht = new byte[4 + BYTES_PRO_LOKBILD_DATEN_NACHRICHT + 1];
+            byte[,] nachrichten = new byte[200, 4 + BYTES_PRO_LOKBILD_DATEN_NACHRICHT + 1];
             uint schritt = 0;
             uint i = 0;
             uint j = 0;
@@ -306,7 +306,7 @@ namespace Lokbilder
 
             byte r, g, b;
             byte HighByte1, LowByte1, HighByte2, LowByte2;
-            ulong Farbe;
+            uint Farbe;
             double Wert;
 
             Bitmap IconQuell = (Bitmap)picLokbildKlein.Image;
@@ -337,7 +337,7 @@ namespace Lokbilder
                     // Each row fills 64 uints (128 pixels / 2), and the 3072 entries read below
                     // equal 48 × 64, so the row stride used here must be 64 for the two loops to
                     // line up.
-                    testBild[Y * BYTES_PRO_LOKBILD_DATEN_NACHRICHT + X / 2] = (uint)Farbe;
+                    testBild[Y * BYTES_PRO_LOKBILD_DATEN_NACHRICHT + X / 2] = Farbe;
                 }
             }
 
@@ -379,9 +379,9 @@ namespace Lokbilder
                 nachrichten[i + 1, 2] = 0x45;     //--- Länge der Nachricht mit CRC-Byte (4+64+1)
                 nachrichten[i + 1, 3] = (byte)(i & 0xFF);
                 //--- 64 Bytes Lokbilddaten kopieren
-                for (j = 0; j < 64; j++)
+                for (j = 0; j < BYTES_PRO_LOKBILD_DATEN_NACHRICHT; j++)
                 {
-                    nachrichten[i + 1, 4 + j] = lokbildDaten[i * 64 + j];    //--- Nutzdaten
+                    nachrichten[i + 1, 4 + j] = lokbildDaten[i * BYTES_PRO_LOKBILD_DATEN_NACHRICHT + j];    //--- Nutzdaten
                 }
             }
 
@@ -508,7 +508,7 @@ namespace Lokbilder
                                         // Data packets wait for a 5-byte reply with timeout factor
                                         // 1 (2 timer ticks). The final header packet gets factor
                                         // 0x28 (80 ticks), giving the station time to finish.
-                                        sendeStatus = sendeNachrichtAnCommander(nachricht, 4 + 64 + 1, 5, 1);
+                                        sendeStatus = sendeNachrichtAnCommander(nachricht, 4 + BYTES_PRO_LOKBILD_DATEN_NACHRICHT + 1, 5, 1);
                                     }
                                     break;
                                 case 0x15:
@@ -517,7 +517,7 @@ namespace Lokbilder
                                     }
                                     break;
                             }
-                            switch ((int)sendeStatus)
+                            switch (sendeStatus)
                             {
                                 // On success the retry counter is reset, so every packet gets its
                                 // own retries.
@@ -543,7 +543,7 @@ namespace Lokbilder
                                 // versuche drops below 0.
                                 case 1:
                                 case 5:
-                                case 0x83:
+                                case SENDE_FEHLER_PROGRAMM_IO_EXCEPTION:
                                 case 0x84:
                                 default:
                                     {
@@ -1159,7 +1159,7 @@ namespace Lokbilder
 
             byte r, g, b;
             byte HighByte1, LowByte1, HighByte2, LowByte2;
-            ulong Farbe;
+            uint Farbe;
             double Wert;
 
             Bitmap IconQuell = (Bitmap)picLokbildKlein.Image;
@@ -1183,7 +1183,7 @@ namespace Lokbilder
                     HighByte2 = (byte)((r & 0xF8) + (g & 0xE0) / 0x20);
                     LowByte2 = (byte)((g & 0x1C) * 0x08 + (b & 0xF8) / 0x08);
                     Farbe = (uint)(HighByte1 * 0x01000000 + LowByte1 * 0x010000 + HighByte2 * 0x0100 + LowByte2);
-                    testBild[Y * BYTES_PRO_LOKBILD_DATEN_NACHRICHT + X / 2] = (uint)Farbe;
+                    testBild[Y * BYTES_PRO_LOKBILD_DATEN_NACHRICHT + X / 2] = Farbe;
                 }
             }
         }
