@@ -18,7 +18,7 @@ namespace Lokbilder
         private const int BYTES_PRO_LOKBILD_DATEN_NACHRICHT = 64;
 
         private float ZOOM;
-        private int OffsetX, OffsetY, X, Y, ScrOffsetX, ScrOffsetY;
+        private int OffsetX, OffsetY, X, Y;
         private int MAUS, MAUS_X_ALT, MAUS_Y_ALT;
         private int zaehlerTimeoutAntwort, zeitTimeoutAntwort;
         private bool flagAntwortTimeout;
@@ -75,25 +75,7 @@ namespace Lokbilder
             Color c = new Color();
             Color cBlack = Color.Black;
             Bitmap tempImgLokbild = (Bitmap)picLokbild.Image;
-            Rectangle LBQuell;
-            Rectangle LBZiel;
-            Point LBKursor = new Point();
-            Point BBKursor = new Point();
-            Size sizeBild = new Size();
-            LBQuell = new Rectangle((int)(OffsetX * ZOOM), (int)(OffsetY * ZOOM), (int)((OffsetX + 640) * ZOOM), (int)((OffsetY + 240) * ZOOM));
-            LBZiel = new Rectangle(0, 0, 128, 48);
             Bitmap tempImgLokbildKlein = new Bitmap(picLokbildKlein.Image);
-            LBKursor.X = 0;
-            LBKursor.Y = 0;
-            BBKursor.X = 0;
-            BBKursor.Y = 0;
-            sizeBild.Width = 1;
-            sizeBild.Height = 1;
-            picLokbildKlein.CreateGraphics().Dispose();
-            // The screen offsets are only computed here; the pixels themselves are read from the
-            // bitmap, not from the screen.
-            ScrOffsetX = Location.X + gpbBildteil.Left + LokFRAME.Left + 6;
-            ScrOffsetY = Location.Y + gpbBildteil.Top + LokFRAME.Top + 25;
             lblZoomfaktor.Text = ZOOM.ToString();
             pgbFortschritt.Maximum = 47;
             pgbFortschritt.Visible = true;
@@ -103,10 +85,6 @@ namespace Lokbilder
                 pgbFortschritt.Value = Y;
                 for (X = 0; X < 128; X++)
                 {
-                    LBKursor.X = (int)(ScrOffsetX + (X * 5));
-                    LBKursor.Y = (int)(ScrOffsetY + (Y * 5));
-                    BBKursor.X = X;
-                    BBKursor.Y = Y;
                     // Maps the preview pixel back into the photo through the pan offset and the
                     // zoom. Example: OffsetX = 10, ZOOM = 2, X = 3 gives (10 + 15) × 2 = 50.
                     iOffsetX = (int)((OffsetX + (X * 5.0)) * ZOOM);
@@ -313,8 +291,6 @@ namespace Lokbilder
 
             Wert = IconQuell.Height / picLokbild.Height;
             lblZoomfaktor.Text = Wert.ToString();
-
-            picLokbild.CreateGraphics().Dispose();
 
             // Umwandlung in RGB-Format (5,6,5)
             for (Y = 0; Y < 48; Y++)
@@ -1166,8 +1142,6 @@ namespace Lokbilder
 
             Wert = IconQuell.Height / picLokbild.Height;
             lblZoomfaktor.Text = Wert.ToString();
-
-            picLokbild.CreateGraphics().Dispose();
 
             for (Y = 0; Y < 48; Y++)
             {
