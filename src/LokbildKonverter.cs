@@ -557,12 +557,12 @@ namespace Lokbilder
                 0x59,0x00,0x08,0x0f,0x0e,0x0d,0x0c,0x0b,
 	            0x0a,0x09,0x08,0x07,0x06,0x05,0x04,0x03,
 	            0x02,0x01,0x00,0x00};
-            byte[] empfangSammlerPuffer = {
+            byte[] empfangsSammlerPuffer = {
                 0x00,0x01,0x02,0x03,0x04,0x05,0x06,0x07,
                 0x08,0x09,0x0a,0x0b,0x0c,0x0d,0x0e,0x0f,
                 0x10,0x11,0x12,0x13,0x14,0x15,0x16,0x17,
                 0x18,0x19,0x1a,0x1b,0x1c,0x1d,0x1e};
-            uint test_laenge = 0;
+            uint testLaenge = 0;
             uint ergebnisSuchenCommander = 0;
             uint schritt = 1;
             byte berechneteCRC = 0;
@@ -738,15 +738,15 @@ namespace Lokbilder
 
                             case 101:
                                 {
-                                    test_laenge = (uint)comPort.BytesToRead;
+                                    testLaenge = (uint)comPort.BytesToRead;
                                     try
                                     {
                                         // Reads at most 27 bytes into the 31-byte buffer. Any
                                         // bytes left over stay in the port until the next
                                         // DiscardInBuffer.
-                                        for (x = 0; x < test_laenge && x < 0x1b; x++)
+                                        for (x = 0; x < testLaenge && x < 0x1b; x++)
                                         {
-                                            empfangSammlerPuffer[x] = (byte)comPort.ReadByte();
+                                            empfangsSammlerPuffer[x] = (byte)comPort.ReadByte();
                                         }
                                     }
                                     catch (Exception ex)
@@ -757,13 +757,13 @@ namespace Lokbilder
                                     // Byte 2 is the reply length including the CRC. It is checked
                                     // against the buffer size before it is used as an index for
                                     // the CRC.
-                                    if (empfangSammlerPuffer[0x02] < 1 || empfangSammlerPuffer[0x02] > empfangSammlerPuffer.Length)
+                                    if (empfangsSammlerPuffer[0x02] < 1 || empfangsSammlerPuffer[0x02] > empfangsSammlerPuffer.Length)
                                     {
                                         schritt = 1000;
                                         break;
                                     }
-                                    berechneteCRC = crc8BerechnenByte(empfangSammlerPuffer, empfangSammlerPuffer[0x02] - 1);
-                                    eingegangeneCRC = empfangSammlerPuffer[empfangSammlerPuffer[0x02] - 1];
+                                    berechneteCRC = crc8BerechnenByte(empfangsSammlerPuffer, empfangsSammlerPuffer[0x02] - 1);
+                                    eingegangeneCRC = empfangsSammlerPuffer[empfangsSammlerPuffer[0x02] - 1];
                                     if (eingegangeneCRC != berechneteCRC)
                                     {
                                         schritt = 1000;
@@ -774,7 +774,7 @@ namespace Lokbilder
                                         // counts as a station outside the image menu. The search
                                         // then stops after this port is closed, because of the
                                         // check on ergebnisSuchenCommander below.
-                                        if (empfangSammlerPuffer[0x03] != 0x59)
+                                        if (empfangsSammlerPuffer[0x03] != 0x59)
                                         {
                                             schritt = 1000;
                                             ergebnisSuchenCommander = 2;
