@@ -514,9 +514,8 @@ namespace Lokbilder
 
                                 // Any other result is a failure. The step stays at
                                 // SCHRITT_PAKET_SENDEN, so on the next loop the same packet is
-                                // sent again. Starting from 3, the
-                                // transfer is abandoned after the fourth failure in a row, when
-                                // versuche drops below 0.
+                                // sent again. Starting from 3, the transfer is abandoned after the
+                                // fourth failure in a row, when versuche drops below 0.
                                 case 1:
                                 case 5:
                                 case SENDE_FEHLER_PROGRAMM_IO_EXCEPTION:
